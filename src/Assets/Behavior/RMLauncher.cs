@@ -37,8 +37,12 @@ public class RMLauncher:MonoBehaviour {
   public void AfterStart(){
     Launcher_Version.text = _player.Version_Launcher;
     if(_player.New_Launcher){
-      System.IO.File.Delete(@"C:/Program Files/VelraRix/RMLauncher");
-      System.IO.File.Copy(@"C:/Program Files/VelraRix/temp/VelraRix-Test/",@"C:/Program Files/VelraRix/RMLauncher");
+      System.IO.Directory.Delete(@"C:/Program Files/VelraRix/RMLauncher", true);
+      foreach(string _file in System.IO.Directory.GetFiles(@"C:/Program Files/VelraRix/temp/VelraRix-Test/","*",SearchOption.AllDirectories)){
+        string _copy = _file.Replace("temp/VelraRix-Test/","RMLauncher/");
+        System.IO.Directory.CreateDirectory(Path.GetDirectoryName(_copy));
+        System.IO.File.Copy(_file,_copy);
+      }
       Process p = new Process();
       p.StartInfo.UseShellExecute = true;
       p.StartInfo.FileName = @"C:/Program Files/VelraRix/RMLauncher/RMLauncher.exe";
@@ -48,9 +52,9 @@ public class RMLauncher:MonoBehaviour {
       _player.SavePlayer();
       Application.Quit() ;
     }else{
-      if(System.IO.File.Exists(@"C:/Program Files/VelraRix/temp")){
+      if(System.IO.Directory.Exists(@"C:/Program Files/VelraRix/temp/VelraRix-Test")){
         System.IO.File.Delete("C:/Program Files/VelraRix/temp/Launcher.zip");
-        System.IO.File.Delete("C:/Program Files/VelraRix/temp/VelraRix-Test");
+        System.IO.Directory.Delete("C:/Program Files/VelraRix/temp/VelraRix-Test", true);
       }
     }
 
@@ -93,10 +97,11 @@ public class RMLauncher:MonoBehaviour {
     UnityWebRequest New_Version_Get = new UnityWebRequest(Download_new_Launcher,"GET");
     New_Version_Get.downloadHandler = new DownloadHandlerFile(@"C:/Program Files/VelraRix/temp/Launcher.zip");
     New_Download = New_Version_Get;
-    yield return New_Version_Get.SendWebRequest();
+    New_Version_Get.SendWebRequest();
     while(!New_Download.isDone){
       Patcher.value = New_Download.downloadProgress;
       Kb.text = "Download Patch : "+((int)(New_Download.downloadProgress*100f)).ToString()+" %";
+      yield return null;
     }
     if(New_Download.result == UnityWebRequest.Result.Success){
       Kb.text = "Patch Extraction : ";
