@@ -29,6 +29,7 @@ namespace UnityEngine {
 
   public class MonoBehaviour {
     internal static readonly List<MonoBehaviour> all = new List<MonoBehaviour>();
+    internal static int frame;
     static readonly List<IEnumerator> routines = new List<IEnumerator>();
 
     public void StartCoroutine(IEnumerator routine) {
@@ -41,6 +42,7 @@ namespace UnityEngine {
         component.GetType().GetMethod("Start", BindingFlags.Instance | BindingFlags.NonPublic)?.Invoke(component, null);
       while (!Application.quit && routines.Count > 0) {
         Thread.Sleep(16);
+        frame++;
         foreach (IEnumerator routine in routines.ToArray())
           if (!Waits(routine.Current) && !routine.MoveNext()) routines.Remove(routine);
       }
@@ -98,18 +100,22 @@ namespace UnityEngine.Networking {
     readonly string url;
     public DownloadHandlerFile downloadHandler;
     public Result result;
-    public bool isDone;
     public float downloadProgress;
+    bool finished;
+    int sent;
+    // As in Unity, a request is never done in the frame that sent it.
+    public bool isDone { get { return finished && MonoBehaviour.frame > sent; } }
 
     public UnityWebRequest(string url, string method) { this.url = url; }
 
     // Unity hands back an operation to wait on; here it is the request itself.
     public UnityWebRequest SendWebRequest() {
+      sent = MonoBehaviour.frame;
       WebClient client = new WebClient();
       client.DownloadProgressChanged += (sender, e) => downloadProgress = e.ProgressPercentage / 100f;
       client.DownloadFileCompleted += (sender, e) => {
         result = e.Error == null ? Result.Success : Result.ConnectionError;
-        isDone = true;
+        finished = true;
       };
       client.DownloadFileAsync(new Uri(url), downloadHandler.path);
       return this;
