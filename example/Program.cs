@@ -6,8 +6,8 @@ using UnityEngine.UI;
 static class Program {
   static void Main() {
     GameObject scene = new GameObject("Launcher");
-    RMLauncher launcher = scene.AddComponent<RMLauncher>();
     Player player = scene.AddComponent<Player>();
+    RMLauncher launcher = scene.AddComponent<RMLauncher>();
     launcher.Target = player.Target = scene;
     launcher.Launcher_Version = new Text { name = "Launcher_Version" };
     launcher.Kb = new Text { name = "Kb" };

@@ -36,10 +36,11 @@ namespace UnityEngine {
       if (routine.MoveNext()) routines.Add(routine);
     }
 
-    // Starts the components in order, then runs the coroutines until a Quit or none is left.
+    // Wakes every component, then starts them in order, then runs the coroutines until a Quit or none is left.
     public static bool RunPlayerLoop() {
-      foreach (MonoBehaviour component in all)
-        component.GetType().GetMethod("Start", BindingFlags.Instance | BindingFlags.NonPublic)?.Invoke(component, null);
+      foreach (string method in new[] { "Awake", "Start" })
+        foreach (MonoBehaviour component in all)
+          component.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic)?.Invoke(component, null);
       while (!Application.quit && routines.Count > 0) {
         Thread.Sleep(16);
         frame++;

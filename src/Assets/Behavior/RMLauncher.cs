@@ -28,7 +28,7 @@ public class RMLauncher:MonoBehaviour {
   Player _player;
   public GameObject Button_Games;
 
-  void Start(){
+  void Awake(){
     Kb.text = "Current Version";
     Screen.SetResolution(1920,1080, false);
     _player = Target.GetComponent<Player>();
