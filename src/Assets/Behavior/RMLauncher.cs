@@ -94,10 +94,9 @@ public class RMLauncher:MonoBehaviour {
   IEnumerator DownloadNewLauncherVersion(){
     if(!System.IO.File.Exists(@"C:/Program Files/VelraRix/temp"))
       System.IO.Directory.CreateDirectory(@"C:/Program Files/VelraRix/temp");
-    UnityWebRequest New_Version_Get = new UnityWebRequest(Download_new_Launcher,"GET");
-    New_Version_Get.downloadHandler = new DownloadHandlerFile(@"C:/Program Files/VelraRix/temp/Launcher.zip");
-    New_Download = New_Version_Get;
-    New_Version_Get.SendWebRequest();
+    New_Download = new UnityWebRequest(Download_new_Launcher,"GET");
+    New_Download.downloadHandler = new DownloadHandlerFile(@"C:/Program Files/VelraRix/temp/Launcher.zip");
+    New_Download.SendWebRequest();
     while(!New_Download.isDone){
       Patcher.value = New_Download.downloadProgress;
       Kb.text = "Download Patch : "+((int)(New_Download.downloadProgress*100f)).ToString()+" %";
